@@ -83,9 +83,8 @@ namespace Sudoku
 					// the caller draws a new seed.
 					while (Taula[x, y] == 0 && NumPosibles > 0)
 					{
-						// Next(n) returns 0..n-1, so the last listed candidate is only picked once
-						// it has been swapped down; with one candidate Next(0) gives 0.
-						int i = randObj.Next(NumPosibles - 1);
+						// Next(n) returns 0..n-1, so any listed candidate can be picked.
+						int i = randObj.Next(NumPosibles);
 						if (!PosaNum(x, y, ValorsPosibles[i]))
 						{
 							// Swap-remove: the last candidate overwrites the rejected one and the

@@ -39,6 +39,14 @@ namespace Sudoku.Tests
 		}
 
 		[Fact]
+		public void FerRandom_PutsEveryDigitInTheFirstCellAcrossSeeds()
+		{
+			var digits = new HashSet<int>();
+			for (int seed = 0; seed < 100; seed++) digits.Add(NouSudoku(seed).Solucio[0, 0]);
+			Assert.Equal(Enumerable.Range(1, 9), digits.OrderBy(d => d));
+		}
+
+		[Fact]
 		public void Soluciona1_ReturnsFalseAndLeavesBlanksWhenHiddenSinglesAreNotEnough()
 		{
 			var sk = new TSudoku();
