@@ -69,6 +69,15 @@ namespace SudokuWin
 			Controls.Add(btSolucio);
 			btSolucio.Click += btSolucio_Click;
 
+			btComprobar = new Button();
+			btComprobar.Size = new Size(TX, TY);
+			x = PX + TX * 3 + 6;
+			btComprobar.Location = new Point(x, y);
+			btComprobar.Text = Textos.textos.sComprovar;
+			btComprobar.Enabled = false;
+			Controls.Add(btComprobar);
+			btComprobar.Click += btComprobar_Click;
+
 			sk = new Sudoku.TSudoku();
 
 			bor();
@@ -205,6 +214,7 @@ namespace SudokuWin
 
 				btReiniciar.Enabled = true;
 				btSolucio.Enabled = true;
+				btComprobar.Enabled = true;
 			}
 			catch (Exception)
 			{

@@ -124,5 +124,19 @@ namespace Sudoku.Tests
 			}
 		}
 
+		[Fact]
+		public void Comprobar_ClearsTypedEntriesAndKeepsTheGivens()
+		{
+			using (var f = Obrir())
+			{
+				Assert.False(f.btComprobar.Enabled);
+				f.btNou.PerformClick();
+				var t = PrimeraBuida(f);
+				t.Text = Digit(f, t);
+				f.btComprobar.PerformClick();
+				Assert.Equal("", t.Text);
+				Assert.All(f.Taula.Cast<TextBox>().Where(c => c.ReadOnly), c => Assert.Equal(Digit(f, c), c.Text));
+			}
+		}
 	}
 }
