@@ -343,8 +343,7 @@ namespace Sudoku
 
 		/// <summary>
 		/// Places num if the cell is empty and allowed, then runs the forward check. On failure
-		/// only Taula[x, y] is cleared; the masks are not restored, so callers restore them, as
-		/// FerRandomQ does with Pop_Posibles.
+		/// Taula[x, y] is cleared through TreuNum, which rebuilds the masks from Taula.
 		/// </summary>
 		public bool PosaNum(int x, int y, int num)
 		{
@@ -358,6 +357,7 @@ namespace Sudoku
 		public bool TreuNum(int x, int y)
 		{
 			Taula[x, y] = 0;
+			RefrescaPosibles();
 			return true;
 		}
 

@@ -82,6 +82,8 @@ namespace Sudoku.Tests
 			Assert.Equal("", sk.valor(2, 9));
 			Assert.True(sk.SetNum("-25"));
 			Assert.Equal("", sk.valor(2, 5));
+			// Clearing the 3 frees it again for the rest of column 2.
+			Assert.True(sk.SetNum("+293"));
 		}
 
 		[Fact]
