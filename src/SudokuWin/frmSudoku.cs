@@ -10,8 +10,8 @@ namespace SudokuWin
 	public class frmSudoku : Form
 	{
 		public Button btNou;
-		public Button btReiniciar;
 		public Button btComprobar;
+		public Button btReiniciar;
 		public Button btSolucio;
 
 		public Label  lb;
@@ -51,14 +51,14 @@ namespace SudokuWin
 			Controls.Add(btNou);
 			btNou.Click += btNou_Click;
 
-			btReiniciar = new Button();
-			btReiniciar.Size = new Size(TX, TY);
+			btComprobar = new Button();
+			btComprobar.Size = new Size(TX, TY);
 			x = PX + TX + 2;
-			btReiniciar.Location = new Point(x, y);
-			btReiniciar.Text = Textos.textos.sReiniciar;
-			btReiniciar.Enabled = false;
-			Controls.Add(btReiniciar);
-			btReiniciar.Click += btReiniciar_Click;
+			btComprobar.Location = new Point(x, y);
+			btComprobar.Text = Textos.textos.sComprovar;
+			btComprobar.Enabled = false;
+			Controls.Add(btComprobar);
+			btComprobar.Click += btComprobar_Click;
 
 			btSolucio = new Button();
 			btSolucio.Size = new Size(TX, TY);
@@ -69,14 +69,14 @@ namespace SudokuWin
 			Controls.Add(btSolucio);
 			btSolucio.Click += btSolucio_Click;
 
-			btComprobar = new Button();
-			btComprobar.Size = new Size(TX, TY);
+			btReiniciar = new Button();
+			btReiniciar.Size = new Size(TX, TY);
 			x = PX + TX * 3 + 6;
-			btComprobar.Location = new Point(x, y);
-			btComprobar.Text = Textos.textos.sComprovar;
-			btComprobar.Enabled = false;
-			Controls.Add(btComprobar);
-			btComprobar.Click += btComprobar_Click;
+			btReiniciar.Location = new Point(x, y);
+			btReiniciar.Text = Textos.textos.sReiniciar;
+			btReiniciar.Enabled = false;
+			Controls.Add(btReiniciar);
+			btReiniciar.Click += btReiniciar_Click;
 
 			sk = new Sudoku.TSudoku();
 
@@ -212,9 +212,9 @@ namespace SudokuWin
 
 				PosaSudoku(false);
 
-				btReiniciar.Enabled = true;
-				btSolucio.Enabled = true;
 				btComprobar.Enabled = true;
+				btSolucio.Enabled = true;
+				btReiniciar.Enabled = true;
 			}
 			catch (Exception)
 			{
@@ -264,7 +264,7 @@ namespace SudokuWin
 			}
 		}
 
-        private void btReiniciar_Click(object sender, EventArgs e)
+        private void btComprobar_Click(object sender, EventArgs e)
 		{
 			Cursor = Cursors.WaitCursor;
 			try
@@ -280,7 +280,7 @@ namespace SudokuWin
 			}
 		}
 
-        private void btComprobar_Click(object sender, EventArgs e)
+        private void btReiniciar_Click(object sender, EventArgs e)
 		{
 			PosaSudoku(false);
 		}

@@ -7,8 +7,8 @@ namespace Textos
 		}
 
 		/// <summary>
-		/// The Reiniciar button shows the same label as Comprobar; its handler runs the answer
-		/// check.
+		/// The Reiniciar button shows the same label as Comprobar; its handler clears the typed
+		/// entries.
 		/// </summary>
 		public static string sReiniciar = "Prüfen";
 		public static string sNou = "Neu";

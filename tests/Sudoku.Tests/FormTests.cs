@@ -37,7 +37,7 @@ namespace Sudoku.Tests
 				Assert.NotNull(f.BackgroundImage);
 				Assert.IsType<Icon>(new ComponentResourceManager(typeof(frmSudoku)).GetObject("$this.Icon"));
 				Assert.True(f.btNou.Enabled);
-				Assert.False(f.btReiniciar.Enabled);
+				Assert.False(f.btComprobar.Enabled);
 				Assert.False(f.btSolucio.Enabled);
 			}
 		}
@@ -48,7 +48,7 @@ namespace Sudoku.Tests
 			using (var f = Obrir())
 			{
 				f.btNou.PerformClick();
-				Assert.True(f.btReiniciar.Enabled);
+				Assert.True(f.btComprobar.Enabled);
 				Assert.True(f.btSolucio.Enabled);
 				for (int i = 0; i < 9; i++)
 					for (int j = 0; j < 9; j++)
@@ -95,7 +95,7 @@ namespace Sudoku.Tests
 				f.btNou.PerformClick();
 				var t = PrimeraBuida(f);
 				t.Text = Digit(f, t) == "1" ? "2" : "1";
-				f.btReiniciar.PerformClick();
+				f.btComprobar.PerformClick();
 				Assert.Equal(Color.Red, t.ForeColor);
 
 				foreach (var c in f.Taula.Cast<TextBox>().Where(c => !c.ReadOnly)) c.Text = Digit(f, c);
@@ -107,7 +107,7 @@ namespace Sudoku.Tests
 					if (missatge != null) { timer.Stop(); missatge.Close(); }
 				};
 				timer.Start();
-				f.btReiniciar.PerformClick();
+				f.btComprobar.PerformClick();
 				timer.Stop();
 				Assert.NotNull(missatge);
 			}
@@ -125,15 +125,15 @@ namespace Sudoku.Tests
 		}
 
 		[Fact]
-		public void Comprobar_ClearsTypedEntriesAndKeepsTheGivens()
+		public void Reiniciar_ClearsTypedEntriesAndKeepsTheGivens()
 		{
 			using (var f = Obrir())
 			{
-				Assert.False(f.btComprobar.Enabled);
+				Assert.False(f.btReiniciar.Enabled);
 				f.btNou.PerformClick();
 				var t = PrimeraBuida(f);
 				t.Text = Digit(f, t);
-				f.btComprobar.PerformClick();
+				f.btReiniciar.PerformClick();
 				Assert.Equal("", t.Text);
 				Assert.All(f.Taula.Cast<TextBox>().Where(c => c.ReadOnly), c => Assert.Equal(Digit(f, c), c.Text));
 			}
