@@ -516,7 +516,7 @@ namespace Sudoku
 				for (int x = 0; x < C_NUM; x++)
 				{
 					if (x % C_NUMQ == 0 && x > 0) s += "  ";
-					if (Posibles[x, y] > 0) s = (s + " " + Convert.ToString(Posibles[x, y]));
+					if (Posibles[x, y] > 0) s += " " + Convert.ToString(Posibles[x, y]);
 					else s += " ·";
 				}
 				s += "\n";

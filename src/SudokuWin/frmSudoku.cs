@@ -33,7 +33,7 @@ namespace SudokuWin
 			Text = "DORTELIO Sudoku";
 			int x, y;
 			var resources = new ComponentResourceManager(typeof (frmSudoku));
-			Icon = ((Icon) (resources.GetObject("$this.Icon")));
+			Icon = (Icon) resources.GetObject("$this.Icon");
 			PX = 30;
 			PY = 30;
 			TX = 30;
@@ -103,7 +103,7 @@ namespace SudokuWin
 						Taula[i, j].BorderStyle = BorderStyle.FixedSingle;
 						Taula[i, j].TextAlign = HorizontalAlignment.Center;
 						Taula[i, j].TextChanged += Taula_TextChanged;
-						Taula[i, j].Tag = (i + (j * 9));
+						Taula[i, j].Tag = i + j * 9;
 						Taula[i, j].MaxLength = 1;
 						Controls.Add(Taula[i, j]);
 					}
@@ -130,7 +130,7 @@ namespace SudokuWin
 
 			try
 			{
-				short.Parse(((TextBox) sender).Text);
+				short.Parse(txt.Text);
 			}
 			catch (Exception)
 			{
