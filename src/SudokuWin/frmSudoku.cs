@@ -175,7 +175,7 @@ namespace SudokuWin
 			lb.ForeColor = Color.Red;
 		}
 
-		private void LeavePelmetor_Enter(object sender, EventArgs e)
+		private void LeavePelmetor_Leave(object sender, EventArgs e)
 		{
 			lb.ForeColor = Color.Black;
 		}
