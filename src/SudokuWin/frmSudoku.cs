@@ -246,11 +246,7 @@ namespace SudokuWin
 						Taula[i, j].ReadOnly = false;
 						if (Solucio)
 						{
-							if (Taula[i, j].Text == "" || Taula[i, j].Text != sk.Solucio[i, j].ToString())
-								Taula[i, j].ForeColor = Color.Green;
-							else
-								Taula[i, j].ForeColor = Color.Green;
-
+							Taula[i, j].ForeColor = Color.Green;
 							Taula[i, j].Text = sk.Solucio[i, j].ToString();
 						}
 						else
